@@ -60,7 +60,7 @@ namespace SelimonyxBootstrapper
                     
                     Console.ForegroundColor = ConsoleColor.White;
                     WriteCharsOneByOne("Downloading zip file...", "wc");
-                    wc.DownloadFile(wc.DownloadString("https://downloads.example/Selimonyx/ZipFile.bin"), "Selimonyx.zip");
+                    wc.DownloadFile(wc.DownloadString(Environment.GetEnvironmentVariable("ZIPFILE_URL") ?? "https://downloads.example/Selimonyx/ZipFile.bin"), "Selimonyx.zip");
                     Console.ForegroundColor = ConsoleColor.Blue;
                     WriteCharsOneByOne("Zip file downloaded.", "wc");
                     Console.ForegroundColor = ConsoleColor.White;
