@@ -34,14 +34,10 @@ namespace SelimonyxBootstrapper
                     if (MessageBox.Show("Do you want to backup your Scripts, AutoExec and Tabs folder?", "Selimonyx Bootstrapper", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                     {
                         WriteCharsOneByOne("Backing up Scripts, AutoExec and tabs, this could take a while.", "bs");
-                        if (Directory.Exists("./SelimonyxBackup"))
-                        {
-                            Directory.Delete("./SelimonyxBackup", true);
-                        }
                         Directory.CreateDirectory("./SelimonyxBackup");
-                        if (Directory.Exists("./Selimonyx/Scripts")) { Directory.Move("./Selimonyx/Scripts", "./SelimonyxBackup/Scripts"); }
-                        if (Directory.Exists("./Selimonyx/AutoExec")) { Directory.Move("./Selimonyx/AutoExec", "./SelimonyxBackup/AutoExec"); }
-                        if (Directory.Exists("./Selimonyx/Bin/Tabs"))
+                        if (Directory.Exists("./Selimonyx/Scripts") && !Directory.Exists("./SelimonyxBackup/Scripts")) { Directory.Move("./Selimonyx/Scripts", "./SelimonyxBackup/Scripts"); }
+                        if (Directory.Exists("./Selimonyx/AutoExec") && !Directory.Exists("./SelimonyxBackup/AutoExec")) { Directory.Move("./Selimonyx/AutoExec", "./SelimonyxBackup/AutoExec"); }
+                        if (Directory.Exists("./Selimonyx/Bin/Tabs") && !Directory.Exists("./SelimonyxBackup/Bin/Tabs"))
                         {
                             Directory.CreateDirectory("./SelimonyxBackup/Bin");
                             System.IO.Directory.Move("./Selimonyx/Bin/Tabs", "./SelimonyxBackup/Bin/Tabs");
